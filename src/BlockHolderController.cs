@@ -1,0 +1,81 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A board cell that owns one spawned block and keeps that block's position in step with its own.
+/// </summary>
+public class BlockHolderController : MonoBehaviour
+{
+
+	public Vector2 boardPosition;
+
+	protected BlockElementController attachedBlock;
+
+	public BlockHolderController()
+	{
+	}
+
+	public void CreateEmptyElement()
+	{
+		// Level 0 marks an empty block.
+		BlockData value = new BlockData();
+		value.level = 0;
+		this.CreateElement(value, false);
+	}
+
+	public void CreateElement(BlockData value, bool checkBoardAfterwards)
+	{
+		BlockData data = value;
+		// The block always takes this cell's board position, whatever the passed data held.
+		data.position = this.boardPosition;
+		GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/ColorSandwich/BlockElement")) as GameObject;
+		gameObject.transform.SetParent(base.gameObject.transform, false);
+		Vector3 one = new Vector3(1f, 1f, 1f);
+		// z of -2 puts the block in front of the holder.
+		Vector3 vector = new Vector3(0f, 0f, -2f);
+		gameObject.transform.localScale = one;
+		gameObject.transform.localPosition = vector;
+		gameObject.GetComponent<BlockElementController>().SetData(data);
+		gameObject.GetComponent<BlockElementController>().AddInputListeners();
+		this.attachedBlock = gameObject.GetComponent<BlockElementController>();
+		if (checkBoardAfterwards)
+		{
+			// Only when requested, so a bulk board fill can skip a check per cell.
+			GameBoardController.GetInstance().CheckBoard(false, false);
+		}
+	}
+
+	public void EraseElement()
+	{
+	}
+
+	public void EraseElementAndNeighbours(Vector2 origin)
+	{
+		this.attachedBlock.EraseElementAndNeighbours(origin);
+	}
+
+	public BlockElementController GetBlockElement()
+	{
+		return this.attachedBlock;
+	}
+
+	public BlockData GetBlockData()
+	{
+		return this.attachedBlock.GetData();
+	}
+
+	public void SetBoardPos(Vector2 value)
+	{
+		this.boardPosition = value;
+		if (this.attachedBlock != null)
+		{
+			// The block's data is changed in place so it follows the cell when the cell moves.
+			this.attachedBlock.GetData().position = value;
+		}
+	}
+
+	public Vector2 GetBoardPos()
+	{
+		return this.boardPosition;
+	}
+}

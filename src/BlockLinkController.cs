@@ -1,0 +1,180 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Slides a connector piece along one local axis between a hidden and a visible coordinate; TOP and
+/// BOTTOM move y, LEFT and RIGHT move x, the other axis is kept.
+/// </summary>
+[ExecuteInEditMode] public class BlockLinkController : MonoBehaviour
+{
+	
+	public bool showInEditor;
+	public LinkPosition position;
+	public float hiddenPosValue;
+	public float visiblePosValue;
+
+
+	public BlockLinkController()
+	{
+	}
+
+	protected void Awake()
+	{
+		// Every link starts hidden with its sprite off, in play and in the editor alike.
+		this.HideInstant(true);
+	}
+
+	protected void Update()
+	{
+		// In the editor outside play mode, the showInEditor toggle previews the link every frame;
+		// during play only Show and Hide move it.
+		if (Application.isEditor)
+		{
+			if (Application.isPlaying)
+			{
+				return;
+			}
+			if (this.showInEditor)
+			{
+				this.ShowInstant();
+			}
+			else
+			{
+				// The sprite stays enabled here so a hidden preview keeps its sprite state.
+				this.HideInstant(false);
+			}
+		}
+	}
+
+	public void HideInstant(bool disableSprite)
+	{
+		Vector3 localPosition = base.transform.localPosition;
+		switch (this.position)
+		{
+			case LinkPosition.TOP:
+				localPosition.y = this.hiddenPosValue;
+				break;
+			case LinkPosition.LEFT:
+				localPosition.x = this.hiddenPosValue;
+				break;
+			case LinkPosition.RIGHT:
+				localPosition.x = this.hiddenPosValue;
+				break;
+			case LinkPosition.BOTTOM:
+				localPosition.y = this.hiddenPosValue;
+				break;
+		}
+		base.transform.localPosition = localPosition;
+		if (disableSprite)
+		{
+			base.GetComponent<SpriteRenderer>().enabled = false;
+		}
+	}
+
+	public void Hide()
+	{
+		// Both coroutines are stopped by name first so a show and a hide never fight over the
+		// position; the string form is what lets StopCoroutine find them.
+		base.StopCoroutine("ShowCoroutine");
+		base.StopCoroutine("HideCoroutine");
+		base.StartCoroutine("HideCoroutine");
+	}
+
+	public IEnumerator HideCoroutine()
+	{
+		Vector3 startingPos = base.transform.localPosition;
+		Vector3 finalPos = base.transform.localPosition;
+		switch (this.position)
+		{
+			case LinkPosition.TOP:
+				finalPos.y = this.hiddenPosValue;
+				break;
+			case LinkPosition.LEFT:
+				finalPos.x = this.hiddenPosValue;
+				break;
+			case LinkPosition.RIGHT:
+				finalPos.x = this.hiddenPosValue;
+				break;
+			case LinkPosition.BOTTOM:
+				finalPos.y = this.hiddenPosValue;
+				break;
+		}
+		float elapsedTime = 0f;
+		// Lasts 0.08 seconds from wherever the link currently is, so an interrupted show reverses
+		// from its midpoint.
+		while (elapsedTime < 0.08f)
+		{
+			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / 0.08f);
+			elapsedTime += Time.deltaTime;
+			yield return new WaitForEndOfFrame();
+		}
+		// Snaps to the exact target because the last lerp step stops short of 1; the sprite is
+		// turned off only once fully hidden.
+		base.transform.localPosition = finalPos;
+		base.GetComponent<SpriteRenderer>().enabled = false;
+		yield break;
+	}
+
+	public void ShowInstant()
+	{
+		base.GetComponent<SpriteRenderer>().enabled = true;
+		Vector3 localPosition = base.transform.localPosition;
+		switch (this.position)
+		{
+			case LinkPosition.TOP:
+				localPosition.y = this.visiblePosValue;
+				break;
+			case LinkPosition.LEFT:
+				localPosition.x = this.visiblePosValue;
+				break;
+			case LinkPosition.RIGHT:
+				localPosition.x = this.visiblePosValue;
+				break;
+			case LinkPosition.BOTTOM:
+				localPosition.y = this.visiblePosValue;
+				break;
+		}
+		base.transform.localPosition = localPosition;
+	}
+
+	public void Show()
+	{
+		base.StopCoroutine("HideCoroutine");
+		base.StopCoroutine("ShowCoroutine");
+		base.StartCoroutine("ShowCoroutine");
+	}
+
+	protected IEnumerator ShowCoroutine()
+	{
+		// The sprite is enabled before moving so the slide-in is visible.
+		base.GetComponent<SpriteRenderer>().enabled = true;
+		Vector3 startingPos = base.transform.localPosition;
+		Vector3 finalPos = base.transform.localPosition;
+		switch (this.position)
+		{
+			case LinkPosition.TOP:
+				finalPos.y = this.visiblePosValue;
+				break;
+			case LinkPosition.LEFT:
+				finalPos.x = this.visiblePosValue;
+				break;
+			case LinkPosition.RIGHT:
+				finalPos.x = this.visiblePosValue;
+				break;
+			case LinkPosition.BOTTOM:
+				finalPos.y = this.visiblePosValue;
+				break;
+		}
+
+		float elapsedTime = 0f;
+		while (elapsedTime < 0.08f)
+		{
+			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / 0.08f);
+			elapsedTime += Time.deltaTime;
+			yield return new WaitForEndOfFrame();
+		}
+		base.transform.localPosition = finalPos;
+		base.GetComponent<SpriteRenderer>().enabled = true;
+		yield break;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Vertical is zero, so an unset direction reads as Vertical.
+/// </summary>
+public enum SlideDirection
+{
+	Vertical,
+	Horizontal
+}

@@ -1,0 +1,307 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+/// <summary>
+/// One finger's state and its position history in screen pixels; the Touch fields are copied by
+/// setTouchData.
+/// </summary>
+public class TouchData : IUserInputData {
+
+	/// <summary>
+	/// Set once a touch is part of a gesture; the manager clears it again on each new phase.
+	/// </summary>
+	public bool hasGesture = false;
+
+	private string _type;	
+	private float _time;	
+	private GameObject _target2D;
+	private GameObject _target3D;
+	private List<Vector2> _positionsList =  new List<Vector2>();
+	private List<GestureData> _gesturesList =  new List<GestureData>();
+	/// <summary>
+	/// Claim flag for the current gesture pass; cleared at the start of each CheckForGestures.
+	/// </summary>
+	public bool usedGesture = false;
+
+	// https://docs.unity3d.com/ScriptReference/Touch.html
+	private float _altitudeAngle;
+	private float _azimuthAngle;
+	private Vector2 _deltaPosition;
+	private float _deltaTime;
+	private int _fingerId;
+	private float _maximumPossiblePressure;
+	private TouchPhase _phase;
+	private Vector2 _position;
+	private float _pressure;
+	private float _radius;
+	private float _radiusVariance;
+	private Vector2 _rawPosition;
+	private int _tapCount;
+
+
+	public TouchData () {
+		this.time = UnityEngine.Time.time;
+	}
+
+	public string type {
+		get {
+			return _type;
+		}
+		set {
+			_type = value;
+		}
+	}
+
+	public float time {
+		get {
+			return _time;
+		}
+		set {
+			_time = value;
+		}
+	}
+
+	public GameObject target2D {
+		get {
+			return _target2D;
+		}
+		set {
+			_target2D = value;
+		}
+	}
+
+	public GameObject target3D {
+		get {
+			return _target3D;
+		}
+		set {
+			_target3D = value;
+		}
+	}	
+
+	public List<Vector2> positionsList {
+		get {
+			return _positionsList;
+		}
+		set {
+			_positionsList = value;
+		}
+	}
+
+	public Vector2 GetInitialPosition(){
+		return positionsList[0];
+	}
+
+	public Vector2 GetLastPosition(){
+		return positionsList[positionsList.Count - 1];
+	}
+
+	public Vector2 GetPreLastPosition(){
+		// Needs more than two samples; with exactly two the last sample is returned, so the first
+		// step's direction is zero.
+		if (positionsList.Count > 2) {
+			return positionsList[positionsList.Count - 2];
+		}
+		return this.GetLastPosition();
+	}
+
+	public void AddNewPosition(Vector2 value){
+		positionsList.Add (value);
+	}
+
+	public Vector2 GetDirection(){
+		if (positionsList.Count > 1) {
+			return GetLastPosition() - GetPreLastPosition();
+		} 
+
+		// A single sample returns the position itself, so sign checks see the screen position and
+		// not movement.
+		return this.GetLastPosition ();
+	}
+
+	public Vector2 GetWorldDirection(){
+
+		if (positionsList.Count > 1) {
+			return Camera.main.ScreenToWorldPoint(this.GetLastPosition()) - Camera.main.ScreenToWorldPoint(this.GetPreLastPosition());
+		} 
+
+		return Camera.main.ScreenToWorldPoint(this.GetLastPosition());
+	}
+
+	/// <summary>
+	/// Sign of the last step on x as -1, 0 or 1; the gesture checks compare these between fingers.
+	/// </summary>
+	public int GetDirectionXSign(){
+
+		if (this.GetDirection ().x > 0) {
+			return 1;
+		} else if (this.GetDirection ().x < 0) {
+			return -1;
+		} else if (this.GetDirection ().x == 0) {
+			return 0;
+		} 
+
+		return 0;
+	}
+
+	public int GetDirectionYSign(){
+
+		if (this.GetDirection ().y > 0) {
+			return 1;
+		} else if (this.GetDirection ().y < 0) {
+			return -1;
+		} else if (this.GetDirection ().y == 0) {
+			return 0;
+		} 
+
+		return 0;
+	}
+
+	public Vector2 GetWorldPosition(){
+		return Camera.main.ScreenToWorldPoint (this.GetLastPosition ());
+	}
+
+	public Vector2 GetPreLastWorldPosition(){
+		return Camera.main.ScreenToWorldPoint (this.GetPreLastPosition ());
+	}
+
+	public List<GestureData> gesturesList {
+		get {
+			return _gesturesList;
+		}
+		set {
+			_gesturesList = value;
+		}
+	}
+
+	/// <summary>
+	/// At most one gesture per type; a newer one replaces the older in place.
+	/// </summary>
+	public void AttachGesture(GestureData gestureData){
+
+		GestureData data = GetGesture (gestureData.type);
+		if (data == null) {
+			gesturesList.Add (gestureData);
+		} else {
+			gesturesList[gesturesList.IndexOf (data)] = gestureData;
+		}
+	}
+
+	public GestureData GetGesture(string type){
+		foreach (GestureData gesture in gesturesList) {
+			if (gesture.type == type) {
+				return gesture;
+			}
+		}
+		return null;
+	}
+
+	public void RemoveGesture(string type){
+		GestureData data = GetGesture (type);
+		if (data != null) {
+			gesturesList.Remove(data);
+		}
+	}
+
+	/// <summary>
+	/// Copies every Touch field; position history is kept apart and must be added through
+	/// AddNewPosition.
+	/// </summary>
+	public void setTouchData(Touch value){
+		_altitudeAngle = value.altitudeAngle;
+		_azimuthAngle = value.azimuthAngle;
+		_deltaPosition = value.deltaPosition;
+		_deltaTime = value.deltaTime;
+		_fingerId = value.fingerId;
+		_maximumPossiblePressure = value.maximumPossiblePressure;
+		_phase = value.phase;
+		_position = value.position;
+		_pressure = value.pressure;
+		_radius = value.radius;
+		_radiusVariance = value.radiusVariance;
+		_rawPosition = value.rawPosition;
+		_tapCount = value.tapCount;
+	}
+
+	public float altitudeAngle {
+		get {
+			return _altitudeAngle;
+		}
+	}
+
+	public float azimuthAngle {
+		get {
+			return _azimuthAngle;
+		}
+	}
+
+	public Vector2 deltaPosition {
+		get {
+			return _deltaPosition;
+		}
+	}
+
+	public float deltaTime {
+		get {
+			return _deltaTime;
+		}
+	}
+
+	public int fingerId {
+		get {
+			return _fingerId;
+		}
+	}
+
+	public float maximumPossiblePressure {
+		get {
+			return _maximumPossiblePressure;
+		}
+	}
+
+	public TouchPhase phase {
+		get {
+			return _phase;
+		}
+	}
+		
+	public Vector2 position {
+		get {
+			return _position;
+		}
+	}
+
+	public float pressure {
+		get {
+			return _pressure;
+		}
+	}
+
+	public float radius {
+		get {
+			return _radius;
+		}
+	}
+
+	public float radiusVariance {
+		get {
+			return _radiusVariance;
+		}
+	}
+
+	public Vector2 rawPosition {
+		get {
+			return _rawPosition;
+		}
+	}
+
+	public int tapCount {
+		get {
+			return _tapCount;
+		}
+	}
+
+
+
+}
