@@ -7,5 +7,6 @@ public enum GameBuild
 {
 	Debug,
 	Testing,
-	Release
+	Release,
+	BEGINNER
 }

@@ -6,19 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public enum GameBuild
-{
-    Debug,
-    Testing,
-    Release
-};
-
-public enum GameMode
-{
-    GAME_MODE_1,
-    GAME_MODE_2
-}
-
 public class GameManager : MonoBehaviour {
 
     

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Listeners receive the state that was just set, so one handler can serve several states.
-/// </summary>
-public delegate void GameStateMethod(GameState state);
-
-/// <summary>
 /// Static registry of per-state listener lists; every state is keyed by its enum name string.
 /// </summary>
 public class GameStateManager

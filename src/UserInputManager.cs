@@ -2,11 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Each handler receives the event data, whose type string selects the listener list.
-/// </summary>
-public delegate void InputMethod(IUserInputData obj);
-
 public class UserInputManager
 {
 

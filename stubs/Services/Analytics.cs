@@ -1,0 +1,17 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): an event is written to the log, not sent.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult { Ok, NotInitialized }
+
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			Debug.Log("Analytics event " + customEventName + ": " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value)));
+			return AnalyticsResult.Ok;
+		}
+	}
+}
