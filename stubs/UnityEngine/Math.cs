@@ -133,8 +133,6 @@ namespace UnityEngine
 		public Vector3 center, size;
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-
-		public Vector3 extents => size * 0.5f;
 	}
 
 	public struct Ray

@@ -33,7 +33,6 @@ namespace UnityEngine
 		public override string ToString() => name;
 
 		public static Object Instantiate(Object original) => Host.Clone(original);
-		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original);
 		public static void Destroy(Object obj) => Host.Destroy(obj);
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -76,7 +75,6 @@ namespace UnityEngine
 			if (components.Count == 0) components.Add(t); else components[0] = t;
 		}
 
-		public bool activeSelf => activeFlag;
 		public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
@@ -155,8 +153,6 @@ namespace UnityEngine
 				if (value && awoken && gameObject.activeInHierarchy) Host.Call(this, "OnEnable");
 			}
 		}
-
-		public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -173,7 +169,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
-		public void StopAllCoroutines() => Host.StopCoroutines(this, null);
 	}
 
 	public sealed class Coroutine
