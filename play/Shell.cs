@@ -68,6 +68,11 @@ public class Shell
 		{
 			return e.Message + "\n";
 		}
+		catch (Exception e)
+		{
+			// As Unity's event system does, a handler's exception is logged and play goes on.
+			Debug.LogException(e);
+		}
 		if (error != null) return error + "\n";
 		Wait(1);
 		return Screen();

@@ -271,6 +271,9 @@ public class JobTests
 
 		shell.Run("press BuyEUPack");
 		Assert.Contains("OnPurchaseFailed: Error = PaymentDeclined On Id = PlaceHolder_id", Game.Log);
+		UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase();
+		shell.Run("press BuyEUPack");
+		Assert.Contains("ProcessPurchase: PASS. Product: 'PlaceHolder_id'", Game.Log);
 
 		shell.Run("press Restore");
 		Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = LinuxPlayer", Game.Log);
