@@ -10,6 +10,8 @@ using Xunit;
 /// </summary>
 static class Game
 {
+	public static readonly int[] Empty = { 0, 0, 0, 0 };
+
 	public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "puzzle-tests-" + Guid.NewGuid().ToString("N"));
 
 	/// <summary>What the game wrote to Unity's log since the last start.</summary>

@@ -11,8 +11,6 @@ using Xunit;
 /// <summary>One test for each job of the game, run through the start's scenes and commands.</summary>
 public class JobTests
 {
-	static readonly int[] Empty = { 0, 0, 0, 0 };
-
 	[Fact]
 	public void NewGameFillsHalfTheBoardAndThePipeline()
 	{
@@ -35,7 +33,7 @@ public class JobTests
 	public void PlacingTakesThePipelineBlockLinksNeighboursAndSaves()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { 2, 0, 0, 0 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { 2, 0, 0, 0 }, Game.Empty, Game.Empty, Game.Empty);
 		Game.SetNext(BlockType.STANDARD, 2);
 		BlockData second = PipeLineController.GetDataList()[1];
 		GameModel.gameSession.IncreaseCombo(3);
@@ -60,7 +58,7 @@ public class JobTests
 	public void TappingAnActiveBlockMergesItsGroup()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { 4, 4, 4, 0 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { 4, 4, 4, 0 }, Game.Empty, Game.Empty, Game.Empty);
 
 		string screen = shell.Run("tap 1 1");
 
@@ -76,7 +74,7 @@ public class JobTests
 	public void RainbowTakesALevelAndAMatchingBlockFillsAnObstacle()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { 4, -6, 0, 0 }, new[] { -5, 5, 0, 0 }, Empty, Empty);
+		Game.SetBoard(shell, new[] { 4, -6, 0, 0 }, new[] { -5, 5, 0, 0 }, Game.Empty, Game.Empty);
 		Assert.Equal(BlockElementState.PASSIVE, Game.Cell(2, 2).state);
 
 		Game.SetNext(BlockType.RAINBOW, 9);
@@ -97,7 +95,7 @@ public class JobTests
 	public void DraggingARowWithChargeWrapsItByWholeCells()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { 1, 2, 3, 4 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { 1, 2, 3, 4 }, Game.Empty, Game.Empty, Game.Empty);
 		SlideModel.chargeValue = 16;
 
 		shell.Run("drag 1 1 1 0");
@@ -123,7 +121,7 @@ public class JobTests
 		shell.Wait(3);
 
 		Assert.Equal(GameState.GAME_OVER, GameStateManager.currentState);
-		Assert.All(Enumerable.Range(1, 4), r => Assert.Equal(Empty, Game.Levels(r)));
+		Assert.All(Enumerable.Range(1, 4), r => Assert.Equal(Game.Empty, Game.Levels(r)));
 		int score = Enumerable.Range(20, 15).Sum() + 7;
 		Assert.Equal(score, GameModel.gameSession.score);
 		Assert.True(Game.Shown("GameOverDialog"));
@@ -151,7 +149,7 @@ public class JobTests
 	public void ANewStartContinuesTheSavedGame()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { 3, 3, 0, 0 }, new[] { 0, 0, 0, 5 }, Empty, Empty);
+		Game.SetBoard(shell, new[] { 3, 3, 0, 0 }, new[] { 0, 0, 0, 5 }, Game.Empty, Game.Empty);
 		Game.SetNext(BlockType.STANDARD, 3);
 		shell.Run("tap 3 1");
 		SlideModel.chargeValue = 20;
@@ -175,7 +173,7 @@ public class JobTests
 	public void PauseIgnoresTapsAndSoundMutesTheBlocks()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, Empty, Empty, Empty, Empty);
+		Game.SetBoard(shell, Game.Empty, Game.Empty, Game.Empty, Game.Empty);
 
 		shell.Run("press Pause");
 		Assert.Equal(GameState.PAUSE, GameStateManager.currentState);
@@ -321,7 +319,7 @@ public class JobTests
 	public void TouchesTapDragAndMakeGestures()
 	{
 		Shell shell = Game.Play(touch: true);
-		Game.SetBoard(shell, new[] { 1, 2, 3, 4 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { 1, 2, 3, 4 }, Game.Empty, Game.Empty, Game.Empty);
 		Game.SetNext(BlockType.STANDARD, 9);
 
 		shell.Run("tap 1 2");

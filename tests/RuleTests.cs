@@ -7,8 +7,6 @@ using Xunit;
 /// <summary>The rules the jobs rest on: merging, block levels, losing, charge and combo, colours, saving, sliding, feedback.</summary>
 public class RuleTests
 {
-	static readonly int[] Empty = { 0, 0, 0, 0 };
-
 	[Fact]
 	public void MergeTakesTheWholeLinkedGroupButNoObstacleAndComboFeedsTheCharge()
 	{
@@ -37,7 +35,7 @@ public class RuleTests
 	public void NewBlocksStayInTheSessionsLevelRangeOrReuseAStrandedLevel()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, Empty, Empty, Empty, Empty);
+		Game.SetBoard(shell, Game.Empty, Game.Empty, Game.Empty, Game.Empty);
 		Assert.Equal(1, GameModel.gameSession.GetMinBlockLevel());
 		Assert.Equal(6, GameModel.gameSession.GetMaxBlockLevel());
 		Assert.All(Enumerable.Range(0, 200), i => Assert.InRange(BlockGenerationModel.GenerateRandomBlockLevel(), 1, 5));
@@ -57,7 +55,7 @@ public class RuleTests
 	public void ObstaclesSpawnFromLevelTenAndAtMostFourStandOnTheBoard()
 	{
 		Shell shell = Game.Play();
-		Game.SetBoard(shell, new[] { -3, -3, -3, 0 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { -3, -3, -3, 0 }, Game.Empty, Game.Empty, Game.Empty);
 		GameModel.gameSession.SetMaxBlockLevel(9);
 		BlockGenerationModel.SPAWN_OBSTACLE_PERCENT_CHANCE = 100;
 		BlockGenerationModel.SPAWN_RAINBOW_PERCENT_CHANCE = 0;
@@ -69,7 +67,7 @@ public class RuleTests
 		Assert.Equal(BlockType.STANDARD, BlockGenerationModel.GenerateRandomBlockType());
 		Assert.Equal(1, BlockGenerationModel.SPAWN_OBSTACLE_PERCENT_CHANCE);
 
-		Game.SetBoard(shell, new[] { -3, -3, -3, -3 }, Empty, Empty, Empty);
+		Game.SetBoard(shell, new[] { -3, -3, -3, -3 }, Game.Empty, Game.Empty, Game.Empty);
 		BlockGenerationModel.SPAWN_OBSTACLE_PERCENT_CHANCE = 100;
 		Assert.Equal(BlockType.STANDARD, BlockGenerationModel.GenerateRandomBlockType());
 		Game.NoErrors();

@@ -73,7 +73,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Builds objects without waking them; Awake and OnEnable run once the whole build is done.</summary>
-		public static void Build(Action build)
+		internal static void Build(Action build)
 		{
 			building++;
 			try { build(); }

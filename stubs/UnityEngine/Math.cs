@@ -151,7 +151,5 @@ namespace UnityEngine
 		public static void InitState(int seed) => random = new System.Random(seed);
 
 		public static int Range(int min, int max) => min < max ? random.Next(min, max) : min;
-
-		public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 	}
 }

@@ -58,15 +58,12 @@ namespace UnityEngine
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			asset = Host.buildingAsset;
 			AttachTransform(new Transform());
 			Host.Register(this);
-			foreach (Type type in components) AddComponent(type);
 		}
 
 		void AttachTransform(Transform t)

@@ -153,8 +153,6 @@ namespace UnityEngine
 		// As on a phone, the first finger also drives mouse button 0.
 		static bool Finger(Func<TouchPhase, bool> phase) => touches.Length > 0 && phase(touches[0].phase);
 
-		public static bool GetMouseButton(int button) =>
-			buttons[button] || (button == 0 && Finger(p => p != TouchPhase.Ended && p != TouchPhase.Canceled));
 		public static bool GetMouseButtonDown(int button) => (buttons[button] && !previous[button]) || (button == 0 && Finger(p => p == TouchPhase.Began));
 		public static bool GetMouseButtonUp(int button) =>
 			(!buttons[button] && previous[button]) || (button == 0 && Finger(p => p == TouchPhase.Ended || p == TouchPhase.Canceled));

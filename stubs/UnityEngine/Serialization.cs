@@ -97,7 +97,7 @@ namespace UnityEngine
 			finally { Host.buildingAsset = false; }
 			foreach ((Component component, JsonElement values) in fields)
 				foreach (JsonProperty p in values.EnumerateObject())
-					Set(component, p.Name, FromJson(p.Value, MemberType(component.GetType(), p.Name), named));
+					Set(component, p.Name, FromJson(p.Value, Field(component.GetType(), p.Name).FieldType, named));
 			return prefabs[path] = root;
 		}
 
@@ -124,39 +124,22 @@ namespace UnityEngine
 		{
 			float At(int i) => e[i].GetSingle();
 			if (type == typeof(float)) return e.GetSingle();
-			if (type == typeof(int)) return e.GetInt32();
-			if (type == typeof(bool)) return e.GetBoolean();
-			if (type == typeof(string)) return e.GetString();
 			if (type.IsEnum) return Enum.Parse(type, e.GetString());
 			if (type == typeof(Vector2)) return new Vector2(At(0), At(1));
-			if (type == typeof(Vector3)) return new Vector3(At(0), At(1), e.GetArrayLength() > 2 ? At(2) : 0);
-			if (type == typeof(Color)) return new Color(At(0), At(1), At(2), e.GetArrayLength() > 3 ? At(3) : 1);
+			if (type == typeof(Vector3)) return new Vector3(At(0), At(1), At(2));
 			if (type == typeof(Sprite)) return Sprite.Blank(e.GetProperty("name").GetString(), e.GetProperty("size")[0].GetSingle(), e.GetProperty("size")[1].GetSingle());
 			GameObject target = named[e.GetString()];
 			return type == typeof(GameObject) ? target : target.GetComponent(type);
 		}
 
-		static Type MemberType(Type type, string name)
-		{
-			MemberInfo member = Member(type, name);
-			return member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
-		}
-
-		static MemberInfo Member(Type type, string name)
+		static FieldInfo Field(Type type, string name)
 		{
 			for (Type t = type; t != null; t = t.BaseType)
-			{
-				MemberInfo found = (MemberInfo)t.GetField(name, Fields) ?? t.GetProperty(name, Fields);
-				if (found != null) return found;
-			}
-			throw new MissingMemberException(type.Name, name);
+				if (t.GetField(name, Fields) is FieldInfo found) return found;
+			throw new MissingFieldException(type.Name, name);
 		}
 
-		internal static void Set(object target, string name, object value)
-		{
-			MemberInfo member = Member(target.GetType(), name);
-			if (member is FieldInfo f) f.SetValue(target, value); else ((PropertyInfo)member).SetValue(target, value);
-		}
+		internal static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
 	}
 
 	/// <summary>
