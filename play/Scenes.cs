@@ -65,7 +65,7 @@ public static class Scenes
 		return canvas.transform;
 	}
 
-	static void BuildGameScene()
+	public static void BuildGameScene()
 	{
 		Camera();
 		Make<UserInputEngine>("UserInputEngine");

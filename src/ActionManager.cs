@@ -139,6 +139,8 @@ public class ActionManager
 
 				break;
 		}
+
+		RegisterAction(ActionEnum.BLOCK_ERASED);
 	}
 
 	#endregion - BOARD

@@ -53,6 +53,7 @@ public class AnimatingDialogController : MonoBehaviour {
 	public void Show() {
 		// Coroutines are stopped by name, so they must also be started by string for the stop to
 		// find them.
+		StopCoroutine ("AnimateHideMove");
 		StopCoroutine ("AnimateShowMove");
 		StartCoroutine ("AnimateShowMove");
 	}

@@ -300,7 +300,7 @@ public class BlockElementController : MonoBehaviour
 
         fillingAnimationDuration    = 0.1f;
         startingScale               = transform.localScale;
-        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.x * 1f, startingScale.z);
+        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.y * 1f, startingScale.z);
 
         elapsedTime                 = 0f;
 
@@ -349,7 +349,7 @@ public class BlockElementController : MonoBehaviour
 
         eraseAnimationDuration      = 0.08f;
         startingScale               = transform.localScale;
-        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.x * 1f, startingScale.z);
+        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.y * 1f, startingScale.z);
 
         elapsedTime                 = 0f;
 
@@ -386,7 +386,7 @@ public class BlockElementController : MonoBehaviour
 
         fillingAnimationDuration    = 0.05f;
         startingScale               = transform.localScale;
-        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.x * 1f, startingScale.z);
+        finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.y * 1f, startingScale.z);
 
         elapsedTime                 = 0f;
 

@@ -33,8 +33,8 @@ public class BlockGenerationModel {
 	{
         var blockData = new BlockData();
         var blockType = GenerateRandomBlockType();
-        // The level is always drawn with the STANDARD rules, whatever type was chosen.
-        var blockLevel = GenerateRandomBlockLevel(BlockType.STANDARD);
+        // The level is drawn with the rules of the type chosen: a rainbow gets -1, an obstacle no stranded level.
+        var blockLevel = GenerateRandomBlockLevel(blockType);
 
         blockData.type = blockType;
         blockData.level = blockLevel;

@@ -541,12 +541,12 @@ public class GameBoardController : MonoBehaviour
 		switch (value.type)
 		{
 		case SlideDirection.Vertical:
-			minSlidePos = new Vector2(value.boardPos.x, columns);
+			minSlidePos = new Vector2(value.boardPos.x, rows);
 			maxSlidePos = new Vector2(value.boardPos.x, 1);
 
 			if (USE_SNAPPING)
 			{
-				for (int i = 1; i <= columns; ++i)
+				for (int i = 1; i <= rows; ++i)
 				{
 					snappingPositions.Add(elementsDict[new Vector2(value.boardPos.x, i)].transform.localPosition);
 				}
@@ -555,7 +555,7 @@ public class GameBoardController : MonoBehaviour
 			break;
 
 		case SlideDirection.Horizontal:
-			minSlidePos = new Vector2(rows, value.boardPos.y);
+			minSlidePos = new Vector2(columns, value.boardPos.y);
 			maxSlidePos = new Vector2(1, value.boardPos.y);
 
 			if (USE_SNAPPING)
@@ -675,11 +675,11 @@ public class GameBoardController : MonoBehaviour
 		switch (slideData.type)
 		{
 		case SlideDirection.Vertical:
-			newExteriorBeforeData.y -= 4;
+			newExteriorBeforeData.y -= rows;
 			break;
 
 		case SlideDirection.Horizontal:
-			newExteriorBeforeData.x -= 4;
+			newExteriorBeforeData.x -= columns;
 			break;
 		}
 		
@@ -696,11 +696,11 @@ public class GameBoardController : MonoBehaviour
 		switch (slideData.type)
 		{
 		case SlideDirection.Vertical:
-			newExteriorAfterData.y += 4;
+			newExteriorAfterData.y += rows;
 			break;
 
 		case SlideDirection.Horizontal:
-			newExteriorAfterData.x += 4;
+			newExteriorAfterData.x += columns;
 			break;
 		}
 		

@@ -66,8 +66,7 @@ public class GameStateManager
     }
 
     /// <summary>
-    /// Returning on the first state that already holds the function also skips every state after it
-    /// in the array.
+    /// A state that already holds the function is skipped; the states after it in the array still get it.
     /// </summary>
     public static void AddListener(GameStateMethod function, string[] states)
     {
@@ -76,7 +75,7 @@ public class GameStateManager
             int index = GetListener(state, function);
 
             if (index != -1)
-                return;
+                continue;
 
             // The indexer throws for an unknown state name, but GetListener above has already
             // added a list for it.
@@ -136,9 +135,9 @@ public class GameStateManager
 		
         if (dispatchList != null)
         {
-            // Adding or removing a listener for this state inside a handler modifies the list
-            // mid-foreach and throws.
-            foreach (var listener in dispatchList)
+            // Going over a copy lets a handler add or remove a listener for this state; the change
+            // holds from the next dispatch.
+            foreach (var listener in dispatchList.ToArray())
             {
                 listener.method(newState);
             }

@@ -78,9 +78,8 @@ public class MouseData : IUserInputData {
 
 	public Vector2 GetPreLastPosition(){
 
-		// With only two samples this returns the last one, so the first movement step reads as
-		// zero.
-		if (positionsList.Count > 2) {
+		// With a single sample there is no earlier one, so the last one is returned.
+		if (positionsList.Count > 1) {
 			return positionsList[positionsList.Count - 2];
 		} 
 		return this.GetLastPosition();
@@ -92,8 +91,8 @@ public class MouseData : IUserInputData {
 			return GetLastPosition() - GetPreLastPosition();
 		} 
 
-		// With a single sample the direction is the position itself, not zero.
-		return this.GetLastPosition ();
+		// With a single sample there is no movement yet.
+		return Vector2.zero;
 	}
 
 	public Vector2 GetWorldDirection(){
@@ -102,7 +101,7 @@ public class MouseData : IUserInputData {
 			return Camera.main.ScreenToWorldPoint(this.GetLastPosition()) - Camera.main.ScreenToWorldPoint(this.GetPreLastPosition());
 		} 
 
-		return Camera.main.ScreenToWorldPoint(this.GetLastPosition());
+		return Vector2.zero;
 	}
 
 	public GameObject target2D {

@@ -67,8 +67,6 @@ public class MouseInputManager : UserInputManager {
                     if (diffTime < CLICK_THRESHOLD) {
                         mData.type = "MOUSE_CLICK_LEFT";
                         UserInputManager.Dispatch (mData);
-                        // The early return skips all right-button handling for this frame.
-                        return;
                     }
                 } else if (( mouseDownLeftData.target2D == null                     && 
                              mouseDownLeftData.target3D == null )                   && 
@@ -77,7 +75,6 @@ public class MouseInputManager : UserInputManager {
                              diffTime < CLICK_THRESHOLD )) {
                     mData.type = "MOUSE_CLICK_LEFT";
                     UserInputManager.Dispatch (mData);
-                    return;
                 }
             }
         }

@@ -28,7 +28,7 @@ public class StorageManager
         if (File.Exists(FULL_PATH))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            FileStream file = File.Open(FULL_PATH, FileMode.Open);
+            using FileStream file = File.Open(FULL_PATH, FileMode.Open);
             PlayerData data = (PlayerData) formatter.Deserialize(file);
             GameModel.gameSession = data.gameSessionData;
             file.Close();

@@ -94,7 +94,7 @@ public class TimeFabric : MonoBehaviour
 		instance.PlayPreSound(newTime, duration, delay);
         yield return new WaitForSeconds(delay);
 
-        SetTime(newTime, 0);
+        SetTime(newTime, duration);
     }
 
     public static void ModifyTimeAfter(float newTime, float delay, float duration)

@@ -98,9 +98,8 @@ public class TouchData : IUserInputData {
 	}
 
 	public Vector2 GetPreLastPosition(){
-		// Needs more than two samples; with exactly two the last sample is returned, so the first
-		// step's direction is zero.
-		if (positionsList.Count > 2) {
+		// With a single sample there is no earlier one, so the last one is returned.
+		if (positionsList.Count > 1) {
 			return positionsList[positionsList.Count - 2];
 		}
 		return this.GetLastPosition();
@@ -115,9 +114,8 @@ public class TouchData : IUserInputData {
 			return GetLastPosition() - GetPreLastPosition();
 		} 
 
-		// A single sample returns the position itself, so sign checks see the screen position and
-		// not movement.
-		return this.GetLastPosition ();
+		// A single sample has no movement yet, so sign checks see none.
+		return Vector2.zero;
 	}
 
 	public Vector2 GetWorldDirection(){
@@ -126,7 +124,7 @@ public class TouchData : IUserInputData {
 			return Camera.main.ScreenToWorldPoint(this.GetLastPosition()) - Camera.main.ScreenToWorldPoint(this.GetPreLastPosition());
 		} 
 
-		return Camera.main.ScreenToWorldPoint(this.GetLastPosition());
+		return Vector2.zero;
 	}
 
 	/// <summary>

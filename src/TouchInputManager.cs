@@ -84,6 +84,7 @@ public class TouchInputManager : UserInputManager {
 						// same frame.
 						UpdateTouchData (touchData);											
 						Dispatch(touchData);
+						CheckForDoubleFingerTapGesture ();
 					}
 				}
 
@@ -106,6 +107,7 @@ public class TouchInputManager : UserInputManager {
 						touchData.type = TouchInput.TAP;
 						UpdateTouchData (touchData);											
 						Dispatch(touchData);
+						CheckForDoubleFingerTapGesture ();
 					}
 				}
 

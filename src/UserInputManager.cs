@@ -134,8 +134,8 @@ public class UserInputManager
     }
 
     /// <summary>
-    /// Unknown event types are dropped silently. Indexing instead of foreach lets handlers add
-    /// listeners during dispatch.
+    /// Unknown event types are dropped silently. Going over a copy lets handlers add or remove
+    /// listeners during dispatch; the change holds from the next event.
     /// </summary>
     protected static void Dispatch(IUserInputData inputData)
     {
@@ -143,7 +143,7 @@ public class UserInputManager
         if (!hasKey)
             return;
 	
-        var dispatchList = collection[inputData.type];
+        var dispatchList = new List<UserInputListener>(collection[inputData.type]);
         if (dispatchList != null)
         {
             for (int i = 0; i < dispatchList.Count; i++)

@@ -174,9 +174,17 @@ public class JobTests
 	{
 		Shell shell = Game.Play();
 		Game.SetBoard(shell, Game.Empty, Game.Empty, Game.Empty, Game.Empty);
+		var heard = new System.Collections.Generic.List<GameState>();
+		GameStateMethod once = null;
+		once = state => GameStateManager.RemoveListener(once, "PAUSE");
+		GameStateMethod record = heard.Add;
+		GameStateManager.AddListener(once, "PAUSE");
+		GameStateManager.AddListener(record, "PAUSE");
 
 		shell.Run("press Pause");
 		Assert.Equal(GameState.PAUSE, GameStateManager.currentState);
+		GameStateManager.RemoveListener(record, "PAUSE");
+		Assert.Equal(new[] { GameState.PAUSE }, heard);
 		shell.Run("tap 1 1");
 		Assert.Equal(0, Game.Cell(1, 1).GetData().level);
 
@@ -300,6 +308,14 @@ public class JobTests
 		SocialManager.FBLogout();
 		Assert.False(SocialManager.IsLoggedIn);
 
+		Facebook.Unity.FB.CancelNextDialog();
+		SocialManager.FBLoginThenFeedShare();
+		shell.Frames(1);
+		Assert.Contains("Cancelled", LastResponse());
+		SocialManager.FBLogin();
+		shell.Frames(2);
+		Assert.Contains("login_read", LastResponse());
+
 		SocialManager.FBLoginThenFeedShare();
 		shell.Frames(2);
 		Assert.Contains("feed_share", LastResponse());
@@ -346,6 +362,12 @@ public class JobTests
 		Fingers(TouchPhase.Moved, 300, 700);
 		Assert.Contains(TouchInput.ZOOM_IN, gestures);
 		Fingers(TouchPhase.Ended, 300, 700);
+
+		gestures.Clear();
+		UserInputManager.AddListener(TouchInput.DOUBLE_FINGER_TAP, data => gestures.Add(data.type));
+		Fingers(TouchPhase.Began, 300, 500);
+		Fingers(TouchPhase.Ended, 300, 500);
+		Assert.Equal(new[] { TouchInput.DOUBLE_FINGER_TAP }, gestures);
 		Input.SetTouches();
 		Game.NoErrors();
 	}
@@ -355,6 +377,9 @@ public class JobTests
 	{
 		Shell shell = Game.Play();
 		var events = new System.Collections.Generic.List<string>();
+		InputMethod once = null;
+		once = data => UserInputManager.RemoveListener(MouseInput.BUTTON_DOWN_LEFT, once);
+		UserInputManager.AddListener(MouseInput.BUTTON_DOWN_LEFT, once);
 		foreach (string input in MouseInput.MOUSE_INPUT_LIST) UserInputManager.AddListener(input, data => events.Add(data.type));
 		var logger = new GameObject("MouseLogger").AddComponent<TestMouseInputScript>();
 		foreach (string input in new[] { MouseInput.BUTTON_DOWN_LEFT, MouseInput.BUTTON_CLICK_LEFT, MouseInput.BUTTON_MOVE_LEFT })
@@ -411,6 +436,11 @@ public class JobTests
 		Assert.Equal(1, Time.timeScale, 3);
 		Assert.False(fabric.SlowTimeAudio.isPlaying);
 		Assert.True(fabric.RevertTimeAudio.isPlaying);
+
+		TimeFabric.ModifyTimeAfter(TimeFabric.SLOWMODE, 0.1f, TimeFabric.SLOWMODE_DURATION);
+		shell.Frames(6);
+		Assert.InRange(Time.timeScale, 0.11f, 0.99f);
+		TimeFabric.ModifyTime(TimeFabric.NORMAL);
 		Game.NoErrors();
 	}
 

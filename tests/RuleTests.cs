@@ -32,7 +32,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void NewBlocksStayInTheSessionsLevelRangeOrReuseAStrandedLevel()
+	public void NewBlocksStayInTheSessionsLevelRangeOnlyStandardOnesReuseAStrandedLevelAndRainbowsHaveNone()
 	{
 		Shell shell = Game.Play();
 		Game.SetBoard(shell, Game.Empty, Game.Empty, Game.Empty, Game.Empty);
@@ -48,6 +48,20 @@ public class RuleTests
 		Assert.All(drawn, l => Assert.True(l == 2 || (l >= 6 && l <= 10), "level " + l));
 		Assert.Contains(2, drawn);
 		Assert.Contains(10, drawn);
+
+		GameModel.gameSession.SetMaxBlockLevel(10);
+		Assert.All(Enumerable.Range(0, 100), i =>
+		{
+			BlockGenerationModel.SPAWN_OBSTACLE_PERCENT_CHANCE = 100;
+			BlockData obstacle = BlockGenerationModel.GenerateRandomBlockData();
+			Assert.Equal(BlockType.OBSTACLE, obstacle.type);
+			Assert.InRange(obstacle.level, GameModel.gameSession.GetMinBlockLevel(), GameModel.gameSession.GetMaxBlockLevel() - 1);
+		});
+		GameModel.gameSession.SetMaxBlockLevel(100);
+		BlockGenerationModel.SPAWN_OBSTACLE_PERCENT_CHANCE = 0;
+		BlockGenerationModel.SPAWN_RAINBOW_PERCENT_CHANCE = 100;
+		BlockData rainbow = BlockGenerationModel.GenerateRandomBlockData();
+		Assert.Equal((BlockType.RAINBOW, -1), (rainbow.type, rainbow.level));
 		Game.NoErrors();
 	}
 
@@ -209,6 +223,31 @@ public class RuleTests
 		shell.Run("drag 1 1 0 1");
 		Assert.Equal(new[] { 4, 1, 2, 3 }, Column(1));
 		Assert.Equal(15, SlideModel.chargeValue);
+		Game.NoErrors();
+
+		// A board of five rows and three columns: each line wraps by its own length.
+		shell = Game.Start();
+		UnityEngine.SceneManagement.SceneManager.Register("GameScene", 1, () =>
+		{
+			Scenes.BuildGameScene();
+			var board = Object.FindObjectOfType<GameBoardController>();
+			(board.rows, board.columns) = (5, 3);
+		});
+		shell.Run("press Play");
+		shell.Run("press Start");
+		shell.Wait(2);
+		for (int r = 1; r <= 5; r++)
+			for (int c = 1; c <= 3; c++)
+				Game.Cell(c, r).SetData(new BlockData { level = r == 1 ? c : c == 1 ? r * 3 - 2 : 0, position = new Vector2(c, r) });
+		GameBoardController.GetInstance().CheckBoard(false, true);
+		shell.Wait(1);
+
+		SlideModel.chargeValue = 32;
+		shell.Run("drag 1 1 0 4");
+		Assert.Equal(new[] { 4, 7, 10, 13, 1 }, Enumerable.Range(1, 5).Select(r => Game.Cell(1, r).GetData().level));
+		shell.Run("drag 1 1 2 0");
+		Assert.Equal(new[] { 2, 3, 4 }, Enumerable.Range(1, 3).Select(c => Game.Cell(c, 1).GetData().level));
+		Assert.Equal(15, GameBoardController.GetInstance().GetBoardDataList().Count);
 		Game.NoErrors();
 	}
 

@@ -118,11 +118,13 @@ namespace UI
 			{
 				Status = "Error - Check log for details";
 				LastResponse = "Error Response:\n" + result.Error;
+				IsWaitingToShare = false;
 			}
             else if (result.Cancelled)
             {
                 Status = "Cancelled - Check log for details";
                 LastResponse = "Cancelled Response:\n" + result.RawResult;
+                IsWaitingToShare = false;
             }
             else if (!string.IsNullOrEmpty(result.RawResult))
 			{

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), a sign-in service: no account, no network. Each call
 // answers through its callback on the next frame, as the SDK's dialogs do, with a result whose RawResult
-// is built from the call's own arguments.
+// is built from the call's own arguments. A test's own call (FB.CancelNextDialog) makes the next answer a cancel.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,17 +29,22 @@ namespace Facebook.Unity
 		sealed class Result : ILoginResult, IShareResult, IAppInviteResult
 		{
 			public string Error => null;
-			public bool Cancelled => false;
+			public bool Cancelled { get; set; }
 			public string RawResult { get; set; }
 		}
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
+		static bool cancelNext;
+
+		/// <summary>Not the SDK's: a test's own call, as if the person closed the next dialog without going on.</summary>
+		public static void CancelNextDialog() => cancelNext = true;
 
 		static void Answer<T>(FacebookDelegate<T> callback, string call, Dictionary<string, object> arguments) where T : IResult
 		{
 			arguments["call"] = call;
-			var result = new Result { RawResult = JsonSerializer.Serialize(arguments.ToDictionary(p => p.Key, p => p.Value?.ToString())) };
+			var result = new Result { RawResult = JsonSerializer.Serialize(arguments.ToDictionary(p => p.Key, p => p.Value?.ToString())), Cancelled = cancelNext };
+			cancelNext = false;
 			if (callback != null) Host.Later(() => callback((T)(IResult)result));
 		}
 
@@ -57,7 +62,7 @@ namespace Facebook.Unity
 
 		static void LogIn(string call, IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			IsLoggedIn = true;
+			IsLoggedIn = !cancelNext;
 			Answer(callback, call, new Dictionary<string, object> { ["granted_permissions"] = string.Join(",", permissions ?? new string[0]) });
 		}
 
