@@ -112,9 +112,9 @@ public class GameStateManager
     {
         foreach(var state in states)
         {
-            var dispatchList = collection[state];
-
             int index = GetListener(state, function);
+
+            var dispatchList = collection[state];
 
             if (index != -1)
                 dispatchList.RemoveAt(index);

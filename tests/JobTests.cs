@@ -183,7 +183,7 @@ public class JobTests
 
 		shell.Run("press Pause");
 		Assert.Equal(GameState.PAUSE, GameStateManager.currentState);
-		GameStateManager.RemoveListener(record, "PAUSE");
+		GameStateManager.RemoveListener(record);
 		Assert.Equal(new[] { GameState.PAUSE }, heard);
 		shell.Run("tap 1 1");
 		Assert.Equal(0, Game.Cell(1, 1).GetData().level);
