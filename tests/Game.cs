@@ -52,11 +52,11 @@ static class Game
 	/// <summary>Sets the board row by row (0 empty, negative an obstacle of that level) and lets it settle.</summary>
 	public static void SetBoard(Shell shell, params int[][] rows)
 	{
-		for (int r = 1; r <= 4; r++)
-			for (int c = 1; c <= 4; c++)
+		for (int r = 1; r <= rows.Length; r++)
+			for (int c = 1; c <= rows[r - 1].Length; c++)
 				Cell(c, r).SetData(new BlockData { level = 0, position = new Vector2(c, r) });
-		for (int r = 1; r <= 4; r++)
-			for (int c = 1; c <= 4; c++)
+		for (int r = 1; r <= rows.Length; r++)
+			for (int c = 1; c <= rows[r - 1].Length; c++)
 			{
 				int level = rows[r - 1][c - 1];
 				Cell(c, r).SetData(new BlockData { level = Math.Abs(level), type = level < 0 ? BlockType.OBSTACLE : BlockType.STANDARD, position = new Vector2(c, r) });

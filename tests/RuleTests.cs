@@ -236,11 +236,7 @@ public class RuleTests
 		shell.Run("press Play");
 		shell.Run("press Start");
 		shell.Wait(2);
-		for (int r = 1; r <= 5; r++)
-			for (int c = 1; c <= 3; c++)
-				Game.Cell(c, r).SetData(new BlockData { level = r == 1 ? c : c == 1 ? r * 3 - 2 : 0, position = new Vector2(c, r) });
-		GameBoardController.GetInstance().CheckBoard(false, true);
-		shell.Wait(1);
+		Game.SetBoard(shell, new[] { 1, 2, 3 }, new[] { 4, 0, 0 }, new[] { 7, 0, 0 }, new[] { 10, 0, 0 }, new[] { 13, 0, 0 });
 
 		SlideModel.chargeValue = 32;
 		shell.Run("drag 1 1 0 4");
