@@ -100,7 +100,7 @@ public class BlockElementController : MonoBehaviour
     /// StopAnimateRainbowColor can end it.
     /// </summary>
     protected IEnumerator AnimateRainbowColorCoroutine() {
-        float insideColorChangeInterval  = 0.8f;
+        float insideColorChangeInterval  = EffectsModel.BLOCK_RAINBOW_COLOR_ANIMATION_DURATION;
 
         Color startingColor     = backgroundSprite.color;
         Color finalColor        = startingColor;
@@ -200,7 +200,7 @@ public class BlockElementController : MonoBehaviour
     }
 
     public IEnumerator AnimateInPipeLineAtGrabCoroutine() {
-        float    fillingAnimationDuration   = 0.1f;
+        float    fillingAnimationDuration   = EffectsModel.BLOCK_GRAB_PIPELINE_ANIMATION_DURATION;
 
         Vector3 startingScale               = transform.localScale;
         Vector3 finalScale                  = new Vector3 (0.25f, 0.25f, 0.25f);
@@ -225,7 +225,7 @@ public class BlockElementController : MonoBehaviour
     }
 
     public IEnumerator AnimateAtInputDownCoroutine() {
-        float inputDownAnimationDuration = 0.08f;
+        float inputDownAnimationDuration = EffectsModel.BLOCK_DOWN_ANIMATION_DURATION;
 
         Vector3 startingScale   = transform.localScale;
         Vector3 finalScale      = startingScale;
@@ -256,7 +256,7 @@ public class BlockElementController : MonoBehaviour
     }
 
     public IEnumerator AnimateAtInputUpCoroutine() {
-        float    inputUpAnimationDuration  = 0.08f;
+        float    inputUpAnimationDuration  = EffectsModel.BLOCK_UP_ANIMATION_DURATION;
 
         Vector3 startingScale   = transform.localScale;
         Vector3 finalScale      = initialBlockAnimatedScale;
@@ -279,7 +279,7 @@ public class BlockElementController : MonoBehaviour
     }
 
     public IEnumerator AnimateAtFillBlockCoroutine() {
-        float    fillingAnimationDuration   = 0.1f;
+        float    fillingAnimationDuration   = EffectsModel.BLOCK_FILL_UP_ANIMATION_DURATION;
 
         PlayOnFillSoundEffect ();
 
@@ -298,7 +298,7 @@ public class BlockElementController : MonoBehaviour
         }
         transform.localScale        = finalScale;
 
-        fillingAnimationDuration    = 0.1f;
+        fillingAnimationDuration    = EffectsModel.BLOCK_FILL_UP_ANIMATION_DURATION;
         startingScale               = transform.localScale;
         finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.y * 1f, startingScale.z);
 
@@ -332,7 +332,7 @@ public class BlockElementController : MonoBehaviour
 
         PlayOnEraseEffect ();
 
-        float    eraseAnimationDuration   = 0.08f;
+        float    eraseAnimationDuration   = EffectsModel.BLOCK_ERASE_ANIMATION_DURATION;
 
         Vector3 startingScale               = transform.localScale;
         Vector3 finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 0.9f, initialBlockAnimatedScale.y * 0.9f, startingScale.z);
@@ -347,7 +347,7 @@ public class BlockElementController : MonoBehaviour
         }
         transform.localScale        = finalScale;
 
-        eraseAnimationDuration      = 0.08f;
+        eraseAnimationDuration      = EffectsModel.BLOCK_ERASE_ANIMATION_DURATION;
         startingScale               = transform.localScale;
         finalScale                  = new Vector3 (initialBlockAnimatedScale.x * 1f, initialBlockAnimatedScale.y * 1f, startingScale.z);
 
@@ -672,11 +672,11 @@ public class BlockElementController : MonoBehaviour
 
                     SetLinksBasedOnPosition ();
 
-                    float delayAnimationDuration    = 0.08f;
+                    float delayAnimationDuration    = EffectsModel.BLOCK_LINK_WAIT_ANIMATION_DURATION;
                     yield return new WaitForSeconds (delayAnimationDuration);
 
                     PlayAnimation ("Active-Passive");
-                    transitionDuration      = 0.1f;
+                    transitionDuration      = EffectsModel.BLOCK_ACTIVE_TO_PASSIVE_ANIMATION_DURATION;
                     backgroundColor         = previousData.GetUnityColor ();
                     textColor               = Color.black;
                     textColor.a             = 1f;
@@ -733,11 +733,11 @@ public class BlockElementController : MonoBehaviour
                             levelText.text          = data.level.ToString ();
                             SetLinksBasedOnPosition ();
 
-                            float delayAnimationDuration    = 0.08f;
+                            float delayAnimationDuration    = EffectsModel.BLOCK_LINK_WAIT_ANIMATION_DURATION;
                             yield return new WaitForSeconds (delayAnimationDuration);
 
                             PlayAnimation ("Active-Passive");
-                            transitionDuration      = 0.1f;
+                            transitionDuration      = EffectsModel.BLOCK_ACTIVE_TO_PASSIVE_ANIMATION_DURATION;
 
                             StopCoroutine ("Transition");
                             StartCoroutine ("Transition");
@@ -786,14 +786,14 @@ public class BlockElementController : MonoBehaviour
 
                     PlayAnimation ("Passive-Active");
 
-                    transitionDuration      = 0.1f;
+                    transitionDuration      = EffectsModel.BLOCK_PASSIVE_TO_ACTIVE_ANIMATION_DURATION;
 
                     StopCoroutine ("Transition");
                     StartCoroutine ("Transition");
                     yield return new WaitForSeconds (transitionDuration);
                     SetLinksBasedOnPosition ();
 
-                    float delayAnimationDuration    = 0.08f;
+                    float delayAnimationDuration    = EffectsModel.BLOCK_LINK_WAIT_ANIMATION_DURATION;
                     yield return new WaitForSeconds (delayAnimationDuration);
                     isTransitioning         = false;
                 } else if (previousState == BlockElementState.ACTIVE) {
@@ -968,26 +968,26 @@ public class BlockElementController : MonoBehaviour
         || Application.platform == RuntimePlatform.IPhonePlayer) {
            // The down and move listeners are tied to this gameObject. The up listener is not, so
            // every block receives every release.
-           UserInputManager.AddListener ("TOUCH_DOWN",           OnInputDown, gameObject);
-           UserInputManager.AddListener ("TOUCH_MOVE",           OnInputMove, gameObject);
-           UserInputManager.AddListener ("TOUCH_UP",             OnInputUp);
+           UserInputManager.AddListener (TouchInput.DOWN,          OnInputDown, gameObject);
+           UserInputManager.AddListener (TouchInput.MOVE,          OnInputMove, gameObject);
+           UserInputManager.AddListener (TouchInput.UP,            OnInputUp);
        } else {
-           UserInputManager.AddListener ("MOUSE_DOWN_LEFT",      OnInputDown, gameObject);
-           UserInputManager.AddListener ("MOUSE_LEFT_BUTTON_MOVE", OnInputMove, gameObject);
-           UserInputManager.AddListener ("MOUSE_UP_LEFT",        OnInputUp);
+           UserInputManager.AddListener (MouseInput.BUTTON_DOWN_LEFT, OnInputDown, gameObject);
+           UserInputManager.AddListener (MouseInput.BUTTON_MOVE_LEFT, OnInputMove, gameObject);
+           UserInputManager.AddListener (MouseInput.BUTTON_UP_LEFT,   OnInputUp);
        }
     }
 
     protected void OnDestroy() {
        if (Application.platform == RuntimePlatform.Android
         || Application.platform == RuntimePlatform.IPhonePlayer) {
-           UserInputManager.RemoveListener ("TOUCH_DOWN",        OnInputDown);
-           UserInputManager.RemoveListener ("TOUCH_MOVE",        OnInputMove);
-           UserInputManager.RemoveListener ("TOUCH_UP",          OnInputUp);
+           UserInputManager.RemoveListener (TouchInput.DOWN,       OnInputDown);
+           UserInputManager.RemoveListener (TouchInput.MOVE,       OnInputMove);
+           UserInputManager.RemoveListener (TouchInput.UP,         OnInputUp);
        } else {
-           UserInputManager.RemoveListener ("MOUSE_DOWN_LEFT",   OnInputDown);
-           UserInputManager.RemoveListener ("MOUSE_LEFT_BUTTON_MOVE", OnInputMove);
-           UserInputManager.RemoveListener ("MOUSE_UP_LEFT",     OnInputUp);
+           UserInputManager.RemoveListener (MouseInput.BUTTON_DOWN_LEFT, OnInputDown);
+           UserInputManager.RemoveListener (MouseInput.BUTTON_MOVE_LEFT, OnInputMove);
+           UserInputManager.RemoveListener (MouseInput.BUTTON_UP_LEFT,   OnInputUp);
        }
     }
 

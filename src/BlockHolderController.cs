@@ -28,7 +28,7 @@ public class BlockHolderController : MonoBehaviour
 		BlockData data = value;
 		// The block always takes this cell's board position, whatever the passed data held.
 		data.position = this.boardPosition;
-		GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/ColorSandwich/BlockElement")) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(PrefabsModel.BlockElement)) as GameObject;
 		gameObject.transform.SetParent(base.gameObject.transform, false);
 		Vector3 one = new Vector3(1f, 1f, 1f);
 		// z of -2 puts the block in front of the holder.

@@ -102,9 +102,9 @@ using System.Collections;
 		float elapsedTime = 0f;
 		// Lasts 0.08 seconds from wherever the link currently is, so an interrupted show reverses
 		// from its midpoint.
-		while (elapsedTime < 0.08f)
+		while (elapsedTime < EffectsModel.BLOCK_LINK_HIDE_ANIMATION_DURATION)
 		{
-			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / 0.08f);
+			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_HIDE_ANIMATION_DURATION);
 			elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
@@ -167,9 +167,9 @@ using System.Collections;
 		}
 
 		float elapsedTime = 0f;
-		while (elapsedTime < 0.08f)
+		while (elapsedTime < EffectsModel.BLOCK_LINK_SHOW_ANIMATION_DURATION)
 		{
-			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / 0.08f);
+			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_SHOW_ANIMATION_DURATION);
 			elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}

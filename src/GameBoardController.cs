@@ -124,7 +124,7 @@ public class GameBoardController : MonoBehaviour
 		PopulateBoardWithEmptyBlocks();
 		yield return new WaitForSeconds(UN_SNAP_DISTANCE);
 		// Half the cells get a block, rounded down by integer division.
-		int initialElementsCount = (int)(columns * rows) * 50 / 100;
+		int initialElementsCount = (int)(columns * rows) * BlockGenerationModel.INITIAL_ELEMENTS_PERCENTAGE_TO_FILL / 100;
 
 		List<int> indexesUsed = new List<int>();
 		int obstaclesSpawned = 0;
@@ -144,7 +144,7 @@ public class GameBoardController : MonoBehaviour
 			int typeChance = Random.Range(0, 100);
 			BlockType spawnType = BlockType.STANDARD;
 
-			if (typeChance < 50 && obstaclesSpawned < 4)
+			if (typeChance < BlockGenerationModel.INITIAL_OBSTACLE_BLOCK_SPAWN_CHANCE && obstaclesSpawned < BlockGenerationModel.INITIAL_OBSTACLE_MAX_SPAWN_COUNT)
 			{
 				spawnType = BlockType.OBSTACLE;
 				obstaclesSpawned += 1;
@@ -153,7 +153,7 @@ public class GameBoardController : MonoBehaviour
 			StartCoroutine(elementController.FillInitialBlock(spawnType));
 			indexesUsed.Add(randomIndex);
 
-			yield return new WaitForSeconds(0.15f);
+			yield return new WaitForSeconds(EffectsModel.INITIAL_BLOCK_FILL_DURATION);
 
 			elementsSpawned += 1;
 		}
@@ -190,7 +190,7 @@ public class GameBoardController : MonoBehaviour
 			}
 
 			StartCoroutine(elementsDict[newData.position].FillBlockFromSavedData(newData));
-			yield return new WaitForSeconds(UN_SNAP_DISTANCE);
+			yield return new WaitForSeconds(EffectsModel.SAVED_BLOCKS_FILL_DURATION);
 		}
 
 		TopColorTextController.GetInstance().UpdateUI(true, false);
@@ -203,7 +203,7 @@ public class GameBoardController : MonoBehaviour
 	// create a new element at a board position
 	protected BlockElementController CreateEmptyElement(Vector2 boardPos, bool exterior)
 	{
-		GameObject element = Instantiate(Resources.Load("Prefabs/ColorSandwich/BlockElement")) as GameObject;
+		GameObject element = Instantiate(Resources.Load(PrefabsModel.BlockElement)) as GameObject;
 		element.transform.parent = gameObject.transform;
 
 		BlockElementController controller = element.GetComponent<BlockElementController>();
@@ -424,7 +424,7 @@ public class GameBoardController : MonoBehaviour
 		foreach (BlockData blockData in blocksList)
 		{
 			elementsDict[blockData.position].EraseElementAtGameOver();
-			yield return new WaitForSeconds(UN_SNAP_DISTANCE);
+			yield return new WaitForSeconds(EffectsModel.GAME_OVER_BLOCKS_ERASE_DURATION);
 		}
 
 		yield return new WaitForSeconds(0.4f);

@@ -45,14 +45,14 @@ public class MouseInputManager : UserInputManager {
         if (Input.GetMouseButtonDown (0)) {
 
             _mouse_left_down = true;
-            mData.type = "MOUSE_DOWN_LEFT";
+            mData.type = MouseInput.BUTTON_DOWN_LEFT;
             mouseDownLeftData = mData;
             mouseMoveLeftData = mData;
             UserInputManager.Dispatch (mData);
 
         } else if (Input.GetMouseButtonUp (0)) {
             _mouse_left_down = false;
-            mData.type = "MOUSE_UP_LEFT";
+            mData.type = MouseInput.BUTTON_UP_LEFT;
             mouseUpLeftData = mData;
             UserInputManager.Dispatch (mData);
 
@@ -65,7 +65,7 @@ public class MouseInputManager : UserInputManager {
                         ( mouseDownLeftData.target3D != null && mouseDownLeftData.target3D == mouseUpLeftData.target3D )
                 ) {
                     if (diffTime < CLICK_THRESHOLD) {
-                        mData.type = "MOUSE_CLICK_LEFT";
+                        mData.type = MouseInput.BUTTON_CLICK_LEFT;
                         UserInputManager.Dispatch (mData);
                     }
                 } else if (( mouseDownLeftData.target2D == null                     && 
@@ -73,7 +73,7 @@ public class MouseInputManager : UserInputManager {
                            ( mData.target2D == null                                 && 
                              mData.target3D == null                                 &&
                              diffTime < CLICK_THRESHOLD )) {
-                    mData.type = "MOUSE_CLICK_LEFT";
+                    mData.type = MouseInput.BUTTON_CLICK_LEFT;
                     UserInputManager.Dispatch (mData);
                 }
             }
@@ -91,7 +91,7 @@ public class MouseInputManager : UserInputManager {
             if (mouseMoveLeftData.GetLastPosition().x != mousePos.x ||
                 mouseMoveLeftData.GetLastPosition().y != mousePos.y) {
 
-                mouseMoveLeftData.type = "MOUSE_LEFT_BUTTON_MOVE";
+                mouseMoveLeftData.type = MouseInput.BUTTON_MOVE_LEFT;
                 mouseMoveLeftData.AddNewPosition(mousePos);
                 UserInputManager.Dispatch(mouseMoveLeftData);
             }
@@ -99,7 +99,7 @@ public class MouseInputManager : UserInputManager {
 
         if (Input.GetMouseButtonDown (1)) {
             _mouse_right_down = true;
-            mData.type = "MOUSE_DOWN_RIGHT";
+            mData.type = MouseInput.BUTTON_DOWN_RIGHT;
             mouseDownRightData = mData;
             mouseMoveRightData = mData;
             // Unlike the left button, the start position is added twice for the right button.
@@ -108,7 +108,7 @@ public class MouseInputManager : UserInputManager {
 
         } else if (Input.GetMouseButtonUp (1)) {
             _mouse_right_down = false;
-            mData.type = "MOUSE_UP_RIGHT";
+            mData.type = MouseInput.BUTTON_UP_RIGHT;
             mouseUpRightData = mData;
             UserInputManager.Dispatch (mData);
 
@@ -120,7 +120,7 @@ public class MouseInputManager : UserInputManager {
                         ( mouseDownRightData.target3D != null && mouseDownRightData.target3D == mouseUpRightData.target3D )
                 ) {
                     if (diffTime < CLICK_THRESHOLD) {
-                        mData.type = "MOUSE_CLICK_RIGHT";
+                        mData.type = MouseInput.BUTTON_CLICK_RIGHT;
                         UserInputManager.Dispatch (mData);
                         return;
                     }
@@ -129,7 +129,7 @@ public class MouseInputManager : UserInputManager {
                            ( mData.target2D == null                                 && 
                              mData.target3D == null                                 &&
                              diffTime < CLICK_THRESHOLD )) {
-                    mData.type = "MOUSE_CLICK_RIGHT";
+                    mData.type = MouseInput.BUTTON_CLICK_RIGHT;
                     UserInputManager.Dispatch (mData);
                     return;
                 }
@@ -145,7 +145,7 @@ public class MouseInputManager : UserInputManager {
             if (mouseMoveRightData.GetLastPosition().x != mousePos.x ||
                 mouseMoveRightData.GetLastPosition().y != mousePos.y) {
 
-                mouseMoveRightData.type = "MOUSE_RIGHT_BUTTON_MOVE";
+                mouseMoveRightData.type = MouseInput.BUTTON_MOVE_RIGHT;
                 mouseMoveRightData.AddNewPosition(mousePos);
                 UserInputManager.Dispatch(mouseMoveRightData);
             }

@@ -115,7 +115,7 @@ public class PipeLineController : MonoBehaviour {
 	protected static void CreateUIElement(BlockData value)
 	{
 		// Loaded from Resources on every call; the prefab must exist at this path.
-		var uiElement = Instantiate(Resources.Load("Prefabs/ColorSandwich/BlockElement")) as GameObject;
+		var uiElement = Instantiate(Resources.Load(PrefabsModel.BlockElement)) as GameObject;
         var uiElementScale = new Vector3(initialScale.x, initialScale.y, 1);
 		var uiElementPosition = new Vector3 ();
 		switch (instance.position) {
@@ -179,7 +179,7 @@ public class PipeLineController : MonoBehaviour {
 	{
 		var lastElement = elementsList [0];
 		lastElement.GetComponent<BlockElementController> ().AnimateInPipeLineAtGrab ();
-		yield return new WaitForSeconds (0.1f);
+		yield return new WaitForSeconds (EffectsModel.BLOCK_GRAB_PIPELINE_ANIMATION_DURATION);
         dataList.RemoveAt(0);
 		RemoveLastUIElement ();
 		CreateNewElement ();
@@ -227,7 +227,7 @@ public class PipeLineController : MonoBehaviour {
 
 			uiElement
 			.GetComponent<BlockElementController> ()
-			.AnimateInPipeline (uiElementPosition, uiElementScale, 0.15f);
+			.AnimateInPipeline (uiElementPosition, uiElementScale, EffectsModel.PIPELINE_BLOCK_ANIMATION_DURATION);
 
 		}
 	}

@@ -64,7 +64,7 @@ public class TopColorTextController : MonoBehaviour {
 			PlaySoundEffect();		
 		}
 
-		float textUpdateAnimDuration = .2f;
+		float textUpdateAnimDuration = EffectsModel.TOP_COLOR_TEXT_UPDATE_ANIMATION_DURATION;
 		
 		Vector3 startingScale = transform.localScale;
 		Vector3 finalScale = new Vector3(1.2f, 1.2f, startingScale.z);
@@ -94,7 +94,7 @@ public class TopColorTextController : MonoBehaviour {
 			GetComponent<Text>().color = topBlockColor.GetUnityColor();
 		}
 		
-		textUpdateAnimDuration = .2f;
+		textUpdateAnimDuration = EffectsModel.TOP_COLOR_TEXT_UPDATE_ANIMATION_DURATION;
 		
 		startingScale = transform.localScale;
 		finalScale = new Vector3(1f, 1f, startingScale.z);

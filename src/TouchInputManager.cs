@@ -199,7 +199,7 @@ public class TouchInputManager : UserInputManager {
 
 			// A touch whose stored DOUBLE_FINGER_TAP gesture id was already made in this pass is
 			// skipped, so a pair does not fire twice.
-			GestureData gestureTypeData = firstTouch.GetGesture ("DOUBLE_FINGER_TAP");
+			GestureData gestureTypeData = firstTouch.GetGesture (TouchInput.DOUBLE_FINGER_TAP);
 			if (gestureTypeData != null) {
 				if (lastTouchesToDelete.IndexOf (gestureTypeData.id) != -1) {					
 					continue;
@@ -215,7 +215,7 @@ public class TouchInputManager : UserInputManager {
 			for (int j = 0; j < allTouches.Count; j++) {
 				TouchData secondTouch = allTouches [j];
 
-				gestureTypeData = secondTouch.GetGesture ("DOUBLE_FINGER_TAP");
+				gestureTypeData = secondTouch.GetGesture (TouchInput.DOUBLE_FINGER_TAP);
 				if (gestureTypeData != null) {
 					if (lastTouchesToDelete.IndexOf (gestureTypeData.id) != -1) {			
 						continue;
@@ -225,7 +225,7 @@ public class TouchInputManager : UserInputManager {
 				if (secondTouch.usedGesture || secondTouch.hasGesture || secondTouch.type != TouchInput.TAP || firstTouch.fingerId == secondTouch.fingerId ) {
 					continue;
 				}
-				gestureData = new GestureData("DOUBLE_FINGER_TAP",new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
+				gestureData = new GestureData(TouchInput.DOUBLE_FINGER_TAP,new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
 				lastTouchesToDelete.Add (gestureData.id);
 				firstTouch.hasGesture = true;
 				secondTouch.hasGesture = true;
@@ -256,7 +256,7 @@ public class TouchInputManager : UserInputManager {
 		for (int i = 0; i < allTouches.Count; i++) {
 			TouchData firstTouch = allTouches [i];
 
-			GestureData gestureTypeData = firstTouch.GetGesture ("DOUBLE_MOVE_PARALLEL");
+			GestureData gestureTypeData = firstTouch.GetGesture (TouchInput.DOUBLE_MOVE_PARALLEL);
 			if (gestureTypeData != null) {
 				if (lastTouchesToDelete.IndexOf (gestureTypeData.id) != -1) {					
 					continue;
@@ -272,7 +272,7 @@ public class TouchInputManager : UserInputManager {
 			for (int j = 0; j < allTouches.Count; j++) {
 				TouchData secondTouch = allTouches [j];
 
-				gestureTypeData = secondTouch.GetGesture ("DOUBLE_MOVE_PARALLEL");
+				gestureTypeData = secondTouch.GetGesture (TouchInput.DOUBLE_MOVE_PARALLEL);
 				if (gestureTypeData != null) {
 					if (lastTouchesToDelete.IndexOf (gestureTypeData.id) != -1) {			
 						continue;
@@ -286,7 +286,7 @@ public class TouchInputManager : UserInputManager {
 
 
 				if ( HasDirection (TouchDirection.PARALLEL, firstTouch, secondTouch)){
-					gestureData = new GestureData("DOUBLE_MOVE_PARALLEL",new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
+					gestureData = new GestureData(TouchInput.DOUBLE_MOVE_PARALLEL,new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
 					lastTouchesToDelete.Add (gestureData.id);
 					firstTouch.usedGesture = true;
 					secondTouch.usedGesture = true;
@@ -332,7 +332,7 @@ public class TouchInputManager : UserInputManager {
 
 
 				if( HasDirection( TouchDirection.DIVERGE, firstTouch, secondTouch  ) ){					
-					gestureData = new GestureData("ZOOM_IN",new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
+					gestureData = new GestureData(TouchInput.ZOOM_IN,new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
 					lastTouchesToDelete.Add (gestureData.id);					
 					firstTouch.hasGesture = true;
 					secondTouch.hasGesture = true;
@@ -340,7 +340,7 @@ public class TouchInputManager : UserInputManager {
 				}
 
 				if( HasDirection( TouchDirection.CONVERGE, firstTouch, secondTouch ) ){					
-					gestureData = new GestureData("ZOOM_OUT", new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
+					gestureData = new GestureData(TouchInput.ZOOM_OUT, new List<TouchData> ( new TouchData[] { firstTouch, secondTouch } ) ) ;			
 					lastTouchesToDelete.Add (gestureData.id);
 					firstTouch.hasGesture = true;
 					secondTouch.hasGesture = true;
