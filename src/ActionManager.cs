@@ -98,9 +98,7 @@ public class ActionManager
 					// if levelsAcquired > 1
 					// 		chargerAquired *= 2
 					// chargerAquired += GetComboLevel
-					int comboIncrementation = 0;
-
-					comboIncrementation = levelsAquired;
+					int comboIncrementation = levelsAquired;
 
 					if(comboIncrementation > 1)
 					{

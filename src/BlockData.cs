@@ -38,9 +38,8 @@ public class BlockData
 
 	public override string ToString()
     {
-        string str = string.Empty;
-        str = str + "Type: " + type.ToString() + ", ";
-        str = str + "Level: " + level.ToString() + ", ";
+        string str = "Type: " + type.ToString() + ", ";
+        str += "Level: " + level.ToString() + ", ";
         str += "Position: " + position;
         return str;
     }

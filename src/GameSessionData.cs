@@ -84,10 +84,9 @@ public class GameSessionData
     //level
     public int GetMinBlockLevel()
     {
-        int averageLevel = GameBoardController.GetInstance().GetAverageLevel();
         // Averages this level with the board average; integer division truncates, e.g. (5+8)/2 =
         // 6.
-        averageLevel = (((this.level * 1) + GameBoardController.GetInstance().GetAverageLevel()) / 2);
+        int averageLevel = (((this.level * 1) + GameBoardController.GetInstance().GetAverageLevel()) / 2);
 
         if (averageLevel == 0)
             averageLevel = this.level;
@@ -104,9 +103,7 @@ public class GameSessionData
         if (this.minRange > averageLevel -1)
             this.minRange = averageLevel - 1;
 
-        int minRange = (averageLevel - this.minRange);
-
-        return minRange;
+        return averageLevel - this.minRange;
     }
 
     /// <summary>
@@ -115,16 +112,15 @@ public class GameSessionData
     public int GetMaxBlockLevel()
     {
         int averageLevel = ((this.level * 1 ) + GameBoardController.GetInstance().GetAverageLevel()) / 2;
-        int minRange = this.GetMinBlockLevel();
+        int minLevel = this.GetMinBlockLevel();
 
         // Fallback 5 differs from GetMinBlockLevel's fallback of this.level.
         if (averageLevel == 0)
             averageLevel = 5;
-        if(averageLevel < minRange + 5)
-            averageLevel = minRange + 5;
+        if(averageLevel < minLevel + 5)
+            averageLevel = minLevel + 5;
         
-        int maxRange = averageLevel;
-        return maxRange;
+        return averageLevel;
     }
 
     /// <summary>

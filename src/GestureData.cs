@@ -113,14 +113,9 @@ public class GestureData : IUserInputData {
 	/// ZOOM_IN.
 	/// </summary>
 	public float GetZoomScale(){
-		Vector2 tempVector2;
-		tempVector2 = new Vector2();
 		float zoomVal = 0f;
 
-		tempVector2 = Vector2.zero;
 		for (int i = 0; i < touchDataList.Count; i++) {
-			tempVector2 += touchDataList [i].GetWorldDirection ();			
-
 			if (i == 0){
 				zoomVal = touchDataList [i].GetWorldDirection ().magnitude;
 			}else{
@@ -171,13 +166,11 @@ public class GestureData : IUserInputData {
 	/// </summary>
 	public Vector2 GetWorldDirection(){
 
-		Vector2 tempVector2;
-		tempVector2 = new Vector2();
+		Vector2 tempVector2 = Vector2.zero;
 
 		switch (this.type) {
 		case TouchInput.DOUBLE_MOVE_PARALLEL:
 			
-			tempVector2 = Vector2.zero;
 			for (int i = 0; i < touchDataList.Count; i++) {
 				tempVector2 += touchDataList[i].GetWorldDirection();
 			}

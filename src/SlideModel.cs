@@ -21,21 +21,19 @@ public class SlideModel
 
 	static SlideModel ()
 	{
-		var charges = new List<float> () { 
+		CHARGES_LIST = new List<float> () { 
 			INITIAL_CHARGE, 
 			CHARGE_USAGE, 
 			2 * CHARGE_USAGE, 
 			3 * CHARGE_USAGE
 		};
-		CHARGES_LIST = charges;
 
-		var charges_color = new List<string> () {
+		CHARGES_COLOR = new List<string> () {
 			"ff003f",
 			"d2691e",
 			"ffd700",
 			"2ECC40"
 		};
-		CHARGES_COLOR = charges_color;
 
 		chargeValue = INITIAL_CHARGE;
 	}

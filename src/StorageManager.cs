@@ -51,11 +51,6 @@ public class StorageManager
     private static string RSAEncrypt(string value)
     {
         var data = System.Text.Encoding.Unicode.GetBytes(value);
-        var cspPArams = new CspParameters
-        {
-            KeyContainerName = String.Empty
-        };
-        
         using (var rsa = new RSACryptoServiceProvider())
         {
             var encrypted = rsa.Encrypt(data, false);
@@ -66,11 +61,6 @@ public class StorageManager
     private static string RSADecrypt(string value)
     {
         var data = Convert.FromBase64String(value);
-        var cspPArams = new CspParameters
-        {
-            KeyContainerName = String.Empty
-        };
-        
         using (var rsa = new RSACryptoServiceProvider())
         {
             var decrypted = rsa.Decrypt(data, false);

@@ -92,13 +92,11 @@ public class UILayoutManager : MonoBehaviour
 
 	protected Vector3 CalculateObjectSize(GameObject target)
 	{
-		Vector3 originalSize =  new Vector3();
 		Sprite sprite = target.GetComponent<SpriteRenderer>().sprite;
 		float unityUnitsToPixels = sprite.bounds.size.x / sprite.bounds.size.y;
 		float worldScreenWidth = sprite.bounds.size.x / Camera.main.orthographicSize * parentCanvas.GetComponent<CanvasScaler>().referenceResolution.x / 2 * target.transform.localScale.x / Camera.main.aspect;
 		float worldScreenHeight = worldScreenWidth / unityUnitsToPixels;
-		originalSize = new Vector2(worldScreenWidth, worldScreenHeight);
-		return originalSize;
+		return new Vector2(worldScreenWidth, worldScreenHeight);
 	}
 
 	#endregion - Utility Methods
