@@ -11,10 +11,6 @@ public class BlockHolderController : MonoBehaviour
 
 	protected BlockElementController attachedBlock;
 
-	public BlockHolderController()
-	{
-	}
-
 	public void CreateEmptyElement()
 	{
 		// Level 0 marks an empty block.
@@ -25,19 +21,16 @@ public class BlockHolderController : MonoBehaviour
 
 	public void CreateElement(BlockData value, bool checkBoardAfterwards)
 	{
-		BlockData data = value;
 		// The block always takes this cell's board position, whatever the passed data held.
-		data.position = this.boardPosition;
-		GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(PrefabsModel.BlockElement)) as GameObject;
-		gameObject.transform.SetParent(base.gameObject.transform, false);
-		Vector3 one = new Vector3(1f, 1f, 1f);
+		value.position = this.boardPosition;
+		GameObject element = Instantiate(Resources.Load(PrefabsModel.BlockElement)) as GameObject;
+		element.transform.SetParent(transform, false);
+		element.transform.localScale = Vector3.one;
 		// z of -2 puts the block in front of the holder.
-		Vector3 vector = new Vector3(0f, 0f, -2f);
-		gameObject.transform.localScale = one;
-		gameObject.transform.localPosition = vector;
-		gameObject.GetComponent<BlockElementController>().SetData(data);
-		gameObject.GetComponent<BlockElementController>().AddInputListeners();
-		this.attachedBlock = gameObject.GetComponent<BlockElementController>();
+		element.transform.localPosition = new Vector3(0f, 0f, -2f);
+		element.GetComponent<BlockElementController>().SetData(value);
+		element.GetComponent<BlockElementController>().AddInputListeners();
+		this.attachedBlock = element.GetComponent<BlockElementController>();
 		if (checkBoardAfterwards)
 		{
 			// Only when requested, so a bulk board fill can skip a check per cell.

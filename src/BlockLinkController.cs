@@ -14,10 +14,6 @@ using System.Collections;
 	public float visiblePosValue;
 
 
-	public BlockLinkController()
-	{
-	}
-
 	protected void Awake()
 	{
 		// Every link starts hidden with its sprite off, in play and in the editor alike.
@@ -48,7 +44,7 @@ using System.Collections;
 
 	public void HideInstant(bool disableSprite)
 	{
-		Vector3 localPosition = base.transform.localPosition;
+		Vector3 localPosition = transform.localPosition;
 		switch (this.position)
 		{
 			case LinkPosition.TOP:
@@ -64,10 +60,10 @@ using System.Collections;
 				localPosition.y = this.hiddenPosValue;
 				break;
 		}
-		base.transform.localPosition = localPosition;
+		transform.localPosition = localPosition;
 		if (disableSprite)
 		{
-			base.GetComponent<SpriteRenderer>().enabled = false;
+			GetComponent<SpriteRenderer>().enabled = false;
 		}
 	}
 
@@ -75,15 +71,15 @@ using System.Collections;
 	{
 		// Both coroutines are stopped by name first so a show and a hide never fight over the
 		// position; the string form is what lets StopCoroutine find them.
-		base.StopCoroutine("ShowCoroutine");
-		base.StopCoroutine("HideCoroutine");
-		base.StartCoroutine("HideCoroutine");
+		StopCoroutine("ShowCoroutine");
+		StopCoroutine("HideCoroutine");
+		StartCoroutine("HideCoroutine");
 	}
 
 	public IEnumerator HideCoroutine()
 	{
-		Vector3 startingPos = base.transform.localPosition;
-		Vector3 finalPos = base.transform.localPosition;
+		Vector3 startingPos = transform.localPosition;
+		Vector3 finalPos = transform.localPosition;
 		switch (this.position)
 		{
 			case LinkPosition.TOP:
@@ -104,21 +100,20 @@ using System.Collections;
 		// from its midpoint.
 		while (elapsedTime < EffectsModel.BLOCK_LINK_HIDE_ANIMATION_DURATION)
 		{
-			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_HIDE_ANIMATION_DURATION);
+			transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_HIDE_ANIMATION_DURATION);
 			elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
 		// Snaps to the exact target because the last lerp step stops short of 1; the sprite is
 		// turned off only once fully hidden.
-		base.transform.localPosition = finalPos;
-		base.GetComponent<SpriteRenderer>().enabled = false;
-		yield break;
+		transform.localPosition = finalPos;
+		GetComponent<SpriteRenderer>().enabled = false;
 	}
 
 	public void ShowInstant()
 	{
-		base.GetComponent<SpriteRenderer>().enabled = true;
-		Vector3 localPosition = base.transform.localPosition;
+		GetComponent<SpriteRenderer>().enabled = true;
+		Vector3 localPosition = transform.localPosition;
 		switch (this.position)
 		{
 			case LinkPosition.TOP:
@@ -134,22 +129,22 @@ using System.Collections;
 				localPosition.y = this.visiblePosValue;
 				break;
 		}
-		base.transform.localPosition = localPosition;
+		transform.localPosition = localPosition;
 	}
 
 	public void Show()
 	{
-		base.StopCoroutine("HideCoroutine");
-		base.StopCoroutine("ShowCoroutine");
-		base.StartCoroutine("ShowCoroutine");
+		StopCoroutine("HideCoroutine");
+		StopCoroutine("ShowCoroutine");
+		StartCoroutine("ShowCoroutine");
 	}
 
 	protected IEnumerator ShowCoroutine()
 	{
 		// The sprite is enabled before moving so the slide-in is visible.
-		base.GetComponent<SpriteRenderer>().enabled = true;
-		Vector3 startingPos = base.transform.localPosition;
-		Vector3 finalPos = base.transform.localPosition;
+		GetComponent<SpriteRenderer>().enabled = true;
+		Vector3 startingPos = transform.localPosition;
+		Vector3 finalPos = transform.localPosition;
 		switch (this.position)
 		{
 			case LinkPosition.TOP:
@@ -169,12 +164,11 @@ using System.Collections;
 		float elapsedTime = 0f;
 		while (elapsedTime < EffectsModel.BLOCK_LINK_SHOW_ANIMATION_DURATION)
 		{
-			base.transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_SHOW_ANIMATION_DURATION);
+			transform.localPosition = Vector3.Lerp(startingPos, finalPos, elapsedTime / EffectsModel.BLOCK_LINK_SHOW_ANIMATION_DURATION);
 			elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}
-		base.transform.localPosition = finalPos;
-		base.GetComponent<SpriteRenderer>().enabled = true;
-		yield break;
+		transform.localPosition = finalPos;
+		GetComponent<SpriteRenderer>().enabled = true;
 	}
 }

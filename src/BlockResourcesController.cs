@@ -22,7 +22,7 @@ public class BlockResourcesController : MonoBehaviour
 
 	protected void Awake()
 	{
-		BlockResourcesController.instance = this;
+		instance = this;
 	}
 
 	public BlockGraphics GetDefaultGraphics()
@@ -33,6 +33,6 @@ public class BlockResourcesController : MonoBehaviour
 
 	public static BlockResourcesController GetInstance()
 	{
-		return BlockResourcesController.instance;
+		return instance;
 	}
 }

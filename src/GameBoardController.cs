@@ -56,7 +56,7 @@ public class GameBoardController : MonoBehaviour
 
 		// Wide screens are capped at a 0.65 aspect, so the board keeps its size relative to the
 		// camera height.
-		float screenAspectRatio = (float)Screen.width / (float)Screen.height;
+		float screenAspectRatio = (float)Screen.width / Screen.height;
 		float frustrumHeight = Camera.main.orthographicSize * 2 / Screen.height * Screen.width;
 		float boardSize = frustrumHeight;
 		if (screenAspectRatio > MAX_SCREEN_ASPECT)
@@ -122,7 +122,7 @@ public class GameBoardController : MonoBehaviour
 	public IEnumerator FillInitialBlocksCoroutine()
 	{
 		PopulateBoardWithEmptyBlocks();
-		yield return new WaitForSeconds(UN_SNAP_DISTANCE);
+		yield return new WaitForSeconds(0.1f);
 		// Half the cells get a block, rounded down by integer division.
 		int initialElementsCount = (int)(columns * rows) * BlockGenerationModel.INITIAL_ELEMENTS_PERCENTAGE_TO_FILL / 100;
 
@@ -167,7 +167,7 @@ public class GameBoardController : MonoBehaviour
 	public IEnumerator LoadGameBoardDataCoroutine()
 	{
 		PopulateBoardWithEmptyBlocks();
-		yield return new WaitForSeconds(SNAP_DISTANCE);
+		yield return new WaitForSeconds(0.2f);
 
 		List<BlockData> savedBlocks = new List<BlockData>(GameModel.gameSession.blocksList);
 
@@ -329,7 +329,7 @@ public class GameBoardController : MonoBehaviour
 
 		if (sum != 0 && count != 0)
 		{
-			return (int)sum/count;
+			return sum / count;
 		}
 
 		return 0;
@@ -468,7 +468,7 @@ public class GameBoardController : MonoBehaviour
 	{
 		while (transform.childCount > 0)
 		{
-			Transform child = transform.GetChild(0).transform;
+			Transform child = transform.GetChild(0);
 			if (child.gameObject.GetComponent<BlockElementController>())
 			{
 				child.parent = null;
@@ -984,14 +984,14 @@ public class GameBoardController : MonoBehaviour
 
 			foreach (BlockElementController controllerLoop in slidingList)
 			{
-				Vector2 endBoardPos = controllerLoop.slidingBlockData.position + boardPosDiff;;
+				Vector2 endBoardPos = controllerLoop.slidingBlockData.position + boardPosDiff;
 				// Positions are rewritten before the wait, so the cleanup below sees final board
 				// positions.
 				controllerLoop.GetData().position = endBoardPos;
 				
 				newRealPos = controllerLoop.transform.localPosition + endSlideDistance;
 				afterSlideMoveDuration = Vector2.Distance(controllerLoop.transform.localPosition, newRealPos)/3;
-				afterSlideMoveDuration = UN_SNAP_DISTANCE;
+				afterSlideMoveDuration = 0.1f;
 
 				controllerLoop.MoveToPositionAfterSlide(newRealPos, afterSlideMoveDuration);
 			}

@@ -51,7 +51,7 @@ public class GameStateManager
 	{
 		get
 		{
-			return GameStateManager._currentState;
+			return _currentState;
 		}
 	}
 

@@ -133,7 +133,7 @@ public class PipeLineController : MonoBehaviour {
             // Each further slot is a quarter smaller: with a 1.3 base, the slot 1 scale is 1.3 -
             // 1.3*0.25 = 0.975. RefreshPositions applies the same rule and then sets the final
             // value.
-            uiElementScale = initialScale - (uiElementScale * ((float)0.25 * elementsList.Count));
+            uiElementScale = initialScale - (uiElementScale * (0.25f * elementsList.Count));
 		}
 
 		uiElement.transform.localScale = uiElementScale;
@@ -207,7 +207,7 @@ public class PipeLineController : MonoBehaviour {
 			if (i > 0) {
                 // With i=3 the factor is 0.75, leaving 25% of the base scale; i=4 would reach
                 // zero, so the queue is only shown correctly up to four entries.
-                uiElementScale = uiElementScale - (uiElementScale * ((float)0.25 * i));
+                uiElementScale = uiElementScale - (uiElementScale * (0.25f * i));
 			}
 			var uiElementPosition = uiElement.transform.localPosition;
 			switch (instance.position) {

@@ -65,7 +65,7 @@ public class SlideChargerUIController : MonoBehaviour {
         if(Holder != null) {
             Holder.GetComponent<RectTransform>().sizeDelta = newSizeDelta;
 
-            Vector2 holderLocalPos = (Vector2)Holder.GetComponent<RectTransform>().localPosition;
+            Vector2 holderLocalPos = Holder.GetComponent<RectTransform>().localPosition;
             // Moves the holder left by half of the reference width minus the meter width, for
             // example (1080 - 432) / 2 = 324.
             holderLocalPos.x = (parentCanvas.GetComponent<CanvasScaler>().referenceResolution.x - width) / 2.0f * -1;
